@@ -128,9 +128,9 @@ public class PlayerMovment : MonoBehaviour
 
             animator.SetBool("Jump", !grounded);
 
-            // Overwrites x velocity every frame, so a dash only moves the player in frames where
-            // this block is skipped.
-            rb.velocity = new Vector2(speed * diffculty, rb.velocity.y);
+            // Sets the running velocity every frame, except while a dash keeps its own.
+            if (!isDashing)
+                rb.velocity = new Vector2(speed * diffculty, rb.velocity.y);
             // Score is the player's x position truncated to an int, so it is distance run.
             score = (int)transform.position.x;
             scoreUI.text = score.ToString();
