@@ -423,8 +423,6 @@ namespace UnityEngine.SceneManagement
 
     public struct Scene
     {
-        public int buildIndex;
-
         /// <summary>The root objects in the order they were made.</summary>
         public GameObject[] GetRootGameObjects()
         {
@@ -442,7 +440,7 @@ namespace UnityEngine.SceneManagement
 
         public static Scene GetActiveScene()
         {
-            return new Scene { buildIndex = Engine.scene };
+            return new Scene();
         }
     }
 }
