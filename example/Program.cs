@@ -136,7 +136,7 @@ public static class Program
         List<GameObject> shown = Engine.objects.Where(o => o.activeInHierarchy).ToList();
         var s = new StringBuilder();
         Resolution r = Screen.currentResolution;
-        s.AppendLine($"== scene {Engine.scene}, time scale {Time.timeScale}, {Time.time:0.00} s");
+        s.AppendLine($"== scene {Engine.scene}, {GameStateManager.Instance.CurrentGameState}, time scale {Time.timeScale}, {Time.time:0.00} s");
         s.AppendLine($"settings: volume {Scenes.mixer.values.GetValueOrDefault("Volume")}, quality {QualitySettings.GetQualityLevel()}, {r.width} x {r.height} at {r.refreshRate} Hz, {(Screen.fullScreen ? "fullscreen" : "windowed")}");
         s.AppendLine("shown: " + string.Join(", ", shown.Where(o => o.name.EndsWith("Panel") || o.name.EndsWith("Particles")).Select(o => o.name)
             .Concat(Parts<Volume>(shown).Where(v => v.profile.components.Any(c => c.active)).Select(v => "vignette"))

@@ -39,8 +39,8 @@ namespace UnityEngine
         /// <summary>True when the collider's box overlaps or touches an enabled collider on a layer of the mask.</summary>
         public static bool IsTouchingLayers(Collider2D collider, LayerMask layerMask)
         {
-            return Engine.Live<BoxCollider2D>().Any(c => c.gameObject != collider.gameObject && (layerMask.value & 1 << c.gameObject.layer) != 0
-                && ((BoxCollider2D)collider).Overlap(c).x >= -0.01f && ((BoxCollider2D)collider).Overlap(c).y >= -0.01f);
+            return Engine.Live<BoxCollider2D>().Where(c => c.gameObject != collider.gameObject && (layerMask.value & 1 << c.gameObject.layer) != 0)
+                .Select(((BoxCollider2D)collider).Overlap).Any(o => o.x >= -0.01f && o.y >= -0.01f);
         }
 
         /// <summary>Moves each body by its velocity after gravity, pushes it out of solid boxes along the axis of least overlap, and reports triggers it starts to overlap.</summary>
