@@ -79,7 +79,7 @@ public class GroundSpawer : MonoBehaviour
            
 
             //resetting position to groundpoint
-            transform.position = new Vector3(transform.position.x + widthHalf + gap, transform.position.y - randomY, transform.position.z);
+            transform.position = new Vector3(transform.position.x + widthHalf, transform.position.y - randomY, transform.position.z);
         }
     }
     /// <summary>

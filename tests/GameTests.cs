@@ -246,6 +246,7 @@ public class GameTests
     public void PlatformsHaveRandomGapsAndHeightsAndAreReused()
     {
         Open(1);
+        GroundSpawer spawner = Get<GroundSpawer>("GroundSpawner");
         Do("wait 4");
         List<Transform> laid = Engine.objects.Where(o => o.activeSelf && o.GetComponent<GroundDestroyer>() != null).Select(o => o.transform).OrderBy(t => t.position.x).ToList();
         Assert.True(laid.Count > 3);
@@ -253,9 +254,9 @@ public class GameTests
         for (int i = 1; i < laid.Count; i++)
         {
             float gap = laid[i].position.x - laid[i].GetComponent<BoxCollider2D>().size.x / 2 - laid[i - 1].position.x - laid[i - 1].GetComponent<BoxCollider2D>().size.x / 2;
-            Assert.InRange(gap, 2, 4);
+            Assert.InRange(gap, spawner.minGap, spawner.maxGap);
         }
-        GroundSpawer spawner = Game(0);
+        spawner = Game(0);
         Do("wait 20");
         List<GameObject> pieces = Engine.objects.Where(o => o.GetComponent<GroundDestroyer>() != null).ToList();
         Assert.All(pieces.Where(p => p.activeSelf), p => Assert.True(p.transform.position.x >= Find("DestroyPoint").transform.position.x));
