@@ -95,9 +95,8 @@ public class PlayerMovment : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // Score 0 also matches, and the check runs every frame the score sits on a multiple of
-        // 500, so difficulty grows over many frames, not once.
-        if (score % 500 == 0)
+        // Difficulty steps up once each time the score reaches a new multiple of 500.
+        if (score % 500 == 0 && score / 500 != perviousDiffculty)
         {
             Diffculty();
         }
