@@ -32,7 +32,7 @@ public class PowerUp : MonoBehaviour
 
     public static int doorNo = -1;
     private int randomPower;
-    private int random, radm;
+    private int firstPowerDoor, secondPowerDoor;
 
     private bool ifRightDoor;
     private bool playerGotThePower;
@@ -112,13 +112,13 @@ public class PowerUp : MonoBehaviour
 
             int id = 0;
             // Two independent picks, so one or two of the three doors hold a power.
-            random = Random.Range(0, 3);
-            radm = Random.Range(0, 3);
-            Debug.Log(random.ToString()+"     "+radm.ToString());
+            firstPowerDoor = Random.Range(0, 3);
+            secondPowerDoor = Random.Range(0, 3);
+            Debug.Log(firstPowerDoor.ToString()+"     "+secondPowerDoor.ToString());
             // Assumes the panel has exactly three children to match doorHavingPower.
             foreach (Transform child in doors)
             {
-                if (id == random || id == radm)
+                if (id == firstPowerDoor || id == secondPowerDoor)
                 {
                     doorHavingPower[id] = true;
                 }
