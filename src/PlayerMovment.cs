@@ -67,13 +67,13 @@ public class PlayerMovment : MonoBehaviour
         rb = GetComponent<Rigidbody2D>();
         playerCollider = GetComponent<Collider2D>();
         animator = GetComponent<Animator>();
-        Actions.OnColliderEnter += OnGameStateChanged;
-        Actions.OnDoorChoose += OnGameStateChangedRevet;
+        Actions.OnColliderEnter += StopRunning;
+        Actions.OnDoorChoose += ResumeRunning;
     }
     void OnDestroy()
     {
-        Actions.OnDoorChoose -= OnGameStateChangedRevet;
-        Actions.OnColliderEnter -= OnGameStateChanged;
+        Actions.OnDoorChoose -= ResumeRunning;
+        Actions.OnColliderEnter -= StopRunning;
     }
     void Start()
     {
@@ -195,7 +195,7 @@ public class PlayerMovment : MonoBehaviour
         highScoreUI.text += highScore.ToString();
         // Stops movement and disables this component before the two-second wait that precedes
         // OnGameOver.
-        OnGameStateChanged();
+        StopRunning();
         yield return new WaitForSeconds(2);
 
         Actions.OnGameOver();
@@ -253,7 +253,7 @@ public class PlayerMovment : MonoBehaviour
         dashButton.interactable = true;
         
     }
-    private void OnGameStateChanged()
+    private void StopRunning()
     {
         // Speed is zeroed first, so multiplying stops the body completely.
         speed = 0;
@@ -261,7 +261,7 @@ public class PlayerMovment : MonoBehaviour
         this.enabled = false;
     }
 
-    private void OnGameStateChangedRevet()
+    private void ResumeRunning()
     {
         this.enabled = true;
         speed = 10;
