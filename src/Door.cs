@@ -32,11 +32,7 @@ public class Door : MonoBehaviour
     {
         if (timer < 0)
         {
-            float r = Random.value;
-            float g = Random.value;
-            float b = Random.value;
-            Color c = new Color(r, g, b);
-            backgroundDoor.color = c;
+            backgroundDoor.color = new Color(Random.value, Random.value, Random.value);
             timer = lifeSpan;
         }
         timer -= Time.deltaTime;

@@ -181,9 +181,8 @@ public class PlayerMovment : MonoBehaviour
         lastScore.enabled = true;
         gameOver.SetActive(true);
         lastScore.color = Color.magenta;
-        lastScore.text = " Score:" + (score).ToString();
-        int highScore = 0;
-        highScore = PlayerPrefs.GetInt("HighScore");
+        lastScore.text = " Score:" + score.ToString();
+        int highScore = PlayerPrefs.GetInt("HighScore");
         if (highScore < score)
         {
             particleHighScore.SetActive(true);
