@@ -86,7 +86,7 @@ public class PowerUp : MonoBehaviour
     {
         // Gets rid of the pickup once the player has run more than 20 units past it without a
         // power.
-        if (PlayerMovment.score - transform.position.x > 20 && !playerGotThePower) 
+        if (PlayerMovment.score - transform.position.x > lifeSpan && !playerGotThePower) 
         {
             PowerEnd();
         }
