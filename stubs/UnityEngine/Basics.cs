@@ -109,7 +109,7 @@ namespace UnityEngine
     /// <summary>Kept in a file, so values survive from one run to the next; 0 for a key never set.</summary>
     public static class PlayerPrefs
     {
-        public static string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "EndlessRunner", "prefs.txt");
+        public static string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.DoNotVerify), "EndlessRunner", "prefs.txt");
 
         static Dictionary<string, string> Read()
         {
